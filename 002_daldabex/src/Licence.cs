@@ -56,8 +56,8 @@ public class Licence
 
         // Fetch first 3 numbers 
         string[] validVersionArray = version.Split('.').Take(3).ToArray();
-        int major = SemVersion.Parse(string.Join('.', validVersionArray), SemVersionStyles.Any).Major;
-        int validformajorversion = (int)lic["validformajorversion"]!;
+        int major = (int)SemVersion.Parse(string.Join('.', validVersionArray), SemVersionStyles.Any).Major;
+        int? validformajorversion = (int?)lic["validformajorversion"];
         string licensee = (string)lic["licensee"]!;
         string productidentifier = (string)lic["productidentifier"]!;
 

@@ -1,5 +1,5 @@
 using VelriVia.controls;
-using VelriVia.logic;
+using VelriVia.utils;
 using MaterialDesignThemes.Wpf;
 using System.Collections.Generic;
 using System.Windows;

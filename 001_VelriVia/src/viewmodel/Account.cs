@@ -1,6 +1,7 @@
+using ValreTo.vm;
 using VelriVia.command;
-using VelriVia.exception;
 using VelriVia.service;
+using VelriVia.utils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

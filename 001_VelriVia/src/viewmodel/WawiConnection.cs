@@ -1,4 +1,6 @@
+using ValreTo.vm;
 using VelriVia.command;
+using VelriVia.utils;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.ObjectModel;

@@ -1,0 +1,37 @@
+using Newtonsoft.Json.Linq;
+using VelriVia;
+using VelriVia.utils;
+using Xunit;
+
+namespace ValreTo.Tests;
+
+public class VelriViaTests
+{
+    [Fact]
+    public void Blowfish_DeciphersWhatItEnciphered()
+    {
+        var blowfish = new Blowfish("Schlüssel");
+        string enciphered = blowfish.Encipher("Geheimes Passwort ä");
+
+        Assert.NotEqual("Geheimes Passwort ä", enciphered);
+        Assert.Equal("Geheimes Passwort ä", blowfish.Decipher(enciphered));
+        Assert.Equal("", blowfish.Decipher(""));
+    }
+
+    [Fact]
+    public void Wawi_CanConnect_NoServer_FalseWithReason()
+    {
+        var blowfish = new Blowfish("Schlüssel");
+        var settings = new JObject
+        {
+            { "Server", "localhost,1" },
+            { "User", "sa" },
+            { "Password", blowfish.Encipher("pw") },
+            { "Database", "eazybusiness" }
+        };
+        string error = "";
+
+        Assert.False(new Wawi(settings, blowfish).CanConnect(ref error));
+        Assert.NotEqual("", error);
+    }
+}
