@@ -1,6 +1,8 @@
 using Newtonsoft.Json.Linq;
 using VelriVia;
+using VelriVia.service;
 using VelriVia.utils;
+using VelriVia.viewmodel;
 using Xunit;
 
 namespace ValreTo.Tests;
@@ -33,5 +35,23 @@ public class VelriViaTests
 
         Assert.False(new Wawi(settings, blowfish).CanConnect(ref error));
         Assert.NotEqual("", error);
+    }
+
+    [Fact]
+    public void Login_ComeInMode_RegistersFirstThenSetsMissingPasswordElseSignsIn()
+    {
+        var blowfish = new Blowfish("Schlüssel");
+        var login = new Login { blowfish = blowfish, users = new List<string>() };
+        Assert.Equal(1, login.ComeInMode);
+
+        login.users = new List<string>
+        {
+            Helper.Base64Encode("anna") + ":" + blowfish.Encipher("pw"),
+            Helper.Base64Encode("ben") + "*."
+        };
+        login.User = "ben";
+        Assert.Equal(2, login.ComeInMode);
+        login.User = "anna";
+        Assert.Equal(0, login.ComeInMode);
     }
 }

@@ -68,6 +68,10 @@ namespace VelriVia.viewmodel
 
                     foreach (AccountItem item in this.AccountItemList)
                     {
+                        if (item.IsDeleted)
+                        {
+                            continue;
+                        }
                         string rawUser = Helper.Base64Encode(item.Identifier) + item.Delimiter + item.Password;
                         users_list.Add(rawUser);
                         users += rawUser;
@@ -78,6 +82,18 @@ namespace VelriVia.viewmodel
                     window.DialogResult = true;
                     window.Close();
                 }
+            });
+
+            // The new row's user sets the password at the first sign-in.
+            AddAccountCommand = new Command(_ =>
+            {
+                AccountItemList.Add(new AccountItem
+                {
+                    Identifier = "",
+                    Password = "",
+                    Delimiter = IsAdminToggleChecked ? "*:" : "*.",
+                    ShowAdminLogo = IsAdminToggleChecked ? Visibility.Visible : Visibility.Collapsed
+                });
             });
 
             WindowLoadedCommand = new Command(_ =>
