@@ -44,6 +44,12 @@ namespace VelriVia.view
             }
         }
 
+        private void OpenInfo_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            // Öffnet den Info-Popup
+            this.InfoPopup.IsOpen = true;
+        }
+
         private void ClosePopup_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             // Schließt den Info-Popup
@@ -71,13 +77,13 @@ namespace VelriVia.view
 
         public string GetToken()
         {
-            return ((dynamic)this.DataContext).token;
+            return ((dynamic)this.DataContext).Token;
         }
 
 
         public string Geturl()
         {
-            return ((dynamic)this.DataContext).url;
+            return ((dynamic)this.DataContext).ApiUrl;
         }
 
         public int GetCompanyId()
