@@ -1,9 +1,11 @@
 // Stand-in for the MaterialDesignThemes package, which is not served here. It holds only what the
 // program uses: the XAML namespace, PackIcon with the kinds that the XAML names, and the theme
-// types that 003_ValreTo/src/theme derives from. It draws nothing: an icon is a blank placeholder.
+// types that 003_ValreTo/src/theme derives from, with the colours that it replaces. It draws
+// nothing: an icon is a blank placeholder.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
+using System.Windows.Media;
 
 [assembly: XmlnsDefinition("http://materialdesigninxaml.net/winfx/xaml/themes", "MaterialDesignThemes.Wpf")]
 
@@ -29,6 +31,9 @@ namespace MaterialDesignThemes.Wpf
 
     public interface IBaseTheme
     {
+        Color MaterialDesignBackground { get; }
+        Color MaterialDesignPaper { get; }
+        Color MaterialDesignBody { get; }
     }
 
     public class Theme
@@ -37,9 +42,15 @@ namespace MaterialDesignThemes.Wpf
 
     public class MaterialDesignLightTheme : IBaseTheme
     {
+        public Color MaterialDesignBackground { get; } = Colors.White;
+        public Color MaterialDesignPaper { get; } = Colors.White;
+        public Color MaterialDesignBody { get; } = Colors.Black;
     }
 
     public class MaterialDesignDarkTheme : IBaseTheme
     {
+        public Color MaterialDesignBackground { get; } = Colors.Black;
+        public Color MaterialDesignPaper { get; } = Colors.DimGray;
+        public Color MaterialDesignBody { get; } = Colors.White;
     }
 }

@@ -19,7 +19,7 @@ namespace VelriVia.viewmodel
         internal string chain;
         internal List<string> users;
         internal Window window;
-        private char currentDelimiter = '.';
+        private string currentDelimiter = ".";
         private string _user = "";
         private string _userOld = "";
         private SecureString _pasword = new SecureString();
@@ -59,7 +59,7 @@ namespace VelriVia.viewmodel
                             {
                                 Identifier = User,
                                 Password = blowfish.Encipher(password.Password),
-                                Delimiter = currentDelimiter.ToString()
+                                Delimiter = currentDelimiter
                             };
                     AccountItemList.Add(newAccount);
 
@@ -140,7 +140,7 @@ namespace VelriVia.viewmodel
                     Password = password.SecurePassword;
 
                     originalItem = item;
-                    currentDelimiter = delimiter.ToCharArray()[0]; 
+                    currentDelimiter = delimiter;
                 }
             }
         }

@@ -70,7 +70,7 @@ namespace VelriVia.viewmodel
           UserID = WawiUser,
           Password = new NetworkCredential(string.Empty, WawiPassword).Password
         }.ConnectionString;
-        SqlConnection cnn = new SqlConnection(cntString);
+        using SqlConnection cnn = new SqlConnection(cntString);
         try
         {
           cnn.Open();

@@ -61,7 +61,7 @@ namespace ValreTo.vm
                     JArray result = (await Task.Run(() =>
                     {
                         // tKategorieSprache may hold several rows per kKategorie, one per
-                        // language, so the same category can appear more than once.
+                        // language; only the first row of each category is listed below.
                         return _wawi.Fetch("SELECT kKategorie, cName FROM tKategorieSprache ORDER BY cName", new List<object>{});
                     }))?.NextResult();
 
@@ -70,8 +70,10 @@ namespace ValreTo.vm
                         // Clearing happens only after data arrived, so errors keep the old
                         // entries.
                         KategorieList.Clear();
+                        var seen = new HashSet<string>();
                         foreach (JToken item in result)
                         {
+                            if (!seen.Add(item["kKategorie"]?.ToString() ?? "")) continue;
                             string name = item["cName"]?.ToString();
 #pragma warning disable CS8604
                             KategorieList.Add(item);
