@@ -4,7 +4,7 @@ using System.Windows.Media;
 
 namespace ValreTo.theme
 {
-    class LigthTheme : MaterialDesignLightTheme, IBaseTheme
+    class LightTheme : MaterialDesignLightTheme, IBaseTheme
     {
         /// <summary>
         /// Background and paper share the same translucent colour here; the first two hex digits
