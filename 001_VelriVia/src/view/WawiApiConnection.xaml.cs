@@ -81,7 +81,7 @@ namespace VelriVia.view
         }
 
 
-        public string Geturl()
+        public string GetUrl()
         {
             return ((dynamic)this.DataContext).ApiUrl;
         }

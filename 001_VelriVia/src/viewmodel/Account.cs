@@ -22,7 +22,7 @@ namespace VelriVia.viewmodel
         private string currentDelimiter = ".";
         private string _user = "";
         private string _userOld = "";
-        private SecureString _pasword = new SecureString();
+        private SecureString _password = new SecureString();
         private AccountItem originalItem;
         private bool _isAdminToggleChecked;
         public ICommand AddAccountCommand { get; set; }
@@ -31,7 +31,7 @@ namespace VelriVia.viewmodel
         public ICommand WindowLoadedCommand { get; set; }
         public bool IsAdminToggleChecked { get => _isAdminToggleChecked; set => SetProperty(ref _isAdminToggleChecked, value, "IsAdminToggleChecked"); }
         public string User { get => _user; set => SetProperty(ref _user, value, "User"); }
-        public SecureString Password { get => _pasword; set => SetProperty(ref _pasword, value, "Password"); }
+        public SecureString Password { get => _password; set => SetProperty(ref _password, value, "Password"); }
         public ObservableCollection<AccountItem> AccountItemList { get; set; }
 
         public Account() 

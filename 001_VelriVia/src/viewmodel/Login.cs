@@ -24,13 +24,13 @@ namespace VelriVia.viewmodel
         internal Blowfish blowfish;
         internal List<string> users;
         private string _user = "";
-        private SecureString _pasword = new SecureString();
+        private SecureString _password = new SecureString();
         public ICommand LoginCommand { get; set; }
         public ICommand RegisterCommand { get; set; }
         public ICommand ReregisterCommand { get; set; }
         public string Chain { get; set; }
         public string User { get => _user; set => SetProperty(ref _user, value, "User"); }
-        public SecureString Password { get => _pasword; set => SetProperty(ref _pasword, value, "Password"); }
+        public SecureString Password { get => _password; set => SetProperty(ref _password, value, "Password"); }
 
         /// <summary>
         /// 1 registers the first account, 2 sets the password of an account that has none yet, 0

@@ -64,13 +64,13 @@ namespace VelriVia.viewmodel
       {
         // No InitialCatalog is set, so the login's default database is used; the list comes from
         // sys.databases.
-        var cntString = new SqlConnectionStringBuilder
+        var connectionString = new SqlConnectionStringBuilder
         {
           DataSource = Server,
           UserID = WawiUser,
           Password = new NetworkCredential(string.Empty, WawiPassword).Password
         }.ConnectionString;
-        using SqlConnection cnn = new SqlConnection(cntString);
+        using SqlConnection cnn = new SqlConnection(connectionString);
         try
         {
           cnn.Open();
@@ -89,7 +89,7 @@ namespace VelriVia.viewmodel
                 {
                   DatabaseList.Add(reader.GetString(0));
                   Trace.WriteLine(reader.GetString(0));
-                };
+                }
               }
             }
             DatabaseListEnabled = true;

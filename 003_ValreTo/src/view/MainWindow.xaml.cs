@@ -108,7 +108,7 @@ namespace ValreTo.view
             if (api.ShowDialog() == true)
             {
                 settings.ApiToken = api.GetToken();
-                settings.ApiUrl = api.Geturl();
+                settings.ApiUrl = api.GetUrl();
                 settings.CompanyId = api.GetCompanyId();
                 settings.Save();
             }
