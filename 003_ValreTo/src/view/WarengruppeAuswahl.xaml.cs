@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using System.Data;
 using System.Linq;
 using System.Windows;
 

@@ -72,10 +72,7 @@ namespace ValreTo.vm
                         HerstellerList.Clear();
                         foreach (JToken item in result)
                         {
-                            string name = item["cName"]?.ToString();
-#pragma warning disable CS8604
                             HerstellerList.Add(item);
-#pragma warning restore CS8604
                         }
                     }
                 }

@@ -74,10 +74,7 @@ namespace ValreTo.vm
                         foreach (JToken item in result)
                         {
                             if (!seen.Add(item["kKategorie"]?.ToString() ?? "")) continue;
-                            string name = item["cName"]?.ToString();
-#pragma warning disable CS8604
                             KategorieList.Add(item);
-#pragma warning restore CS8604
                         }
                     }
                 }
