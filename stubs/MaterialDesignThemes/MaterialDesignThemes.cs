@@ -1,6 +1,6 @@
 // Stand-in for the MaterialDesignThemes package, which is not served here. It holds only what the
 // program uses: the XAML namespace, PackIcon with the kinds that the XAML names, and the theme
-// types that 003_ValreTo/src/theme derives from, with the colours that it replaces. It draws
+// types that ValreTo/theme derives from, with the colours that it replaces. It draws
 // nothing: an icon is a blank placeholder.
 using System.Windows;
 using System.Windows.Controls;
